@@ -14,6 +14,8 @@ public class AudioManager : MonoBehaviour
 
     private int musicNum;
 
+    private bool isPausedByRewarded;
+
     /// <summary>
     /// Setting this swaps the clip and starts playback. An index outside music throws.
     /// </summary>
@@ -48,6 +50,7 @@ public class AudioManager : MonoBehaviour
             if (source.enabled) 
             {
                 source.Pause();
+                isPausedByRewarded = true;
             }
         };
 
@@ -57,6 +60,7 @@ public class AudioManager : MonoBehaviour
 
     void OnEndRewarded()
     {
+        isPausedByRewarded = false;
         if (source.enabled)
         {
             source.UnPause();
@@ -96,10 +100,10 @@ public class AudioManager : MonoBehaviour
 
     private void Update()
     {
-        if (source.enabled && !source.isPlaying)
+        if (source.enabled && !source.isPlaying && !isPausedByRewarded)
         {
-            // When the enabled source is not playing, the next track starts, wrapping around; with
-            // 4 tracks, index 3 goes to 0.
+            // When the enabled source is neither playing nor paused for a rewarded video, the next
+            // track starts, wrapping around; with 4 tracks, index 3 goes to 0.
             MusicNum = (MusicNum + 1) % music.Length;
         }
     }

@@ -10,9 +10,8 @@ public class CaptureScreen : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.S))
         {
             System.DateTime n = System.DateTime.Now;
-            // The name joins year, weekday, month, hour, second and millisecond, so shots taken at
-            // different days or minutes can get the same name.
-            ScreenCapture.CaptureScreenshot($"{filenamePrefix}{n.Year}_{n.DayOfWeek}_{n.Month}_{n.Hour}_{n.Second}_{n.Millisecond}.png");
+            // The name joins year, month, day, hour, minute, second and millisecond.
+            ScreenCapture.CaptureScreenshot($"{filenamePrefix}{n.Year}_{n.Month}_{n.Day}_{n.Hour}_{n.Minute}_{n.Second}_{n.Millisecond}.png");
         }
     }
 }

@@ -105,10 +105,10 @@ public class ScreenCollisionDetector : Singleton<ScreenCollisionDetector> {
         gameObject.SetActive(true);
         targetPool.StartBatch();
         int level = Singleton<GameLevel>.Instance.Level;
-        // The level indexes the prepared layouts directly, so level N uses readyPoints[N], and
-        // levels past the array are generated.
-        if (level < readyPoints.Length) {
-            SpawnPreparedTargets(readyPoints[level]);
+        // Levels start at 1, so level N uses readyPoints[N - 1], and levels past the array are
+        // generated.
+        if (level <= readyPoints.Length) {
+            SpawnPreparedTargets(readyPoints[level - 1]);
         } else {
             GenerateTargets();
         }

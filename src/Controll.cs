@@ -233,8 +233,8 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
     #region Raycast
     private Vector3 CalculaterTouchWorldPos(Vector3 screenPos)
     {
-        // The touch marker is moved to the negated screen position.
-        touch.transform.position = -screenPos;
+        // The touch marker is moved to the touched screen position.
+        touch.transform.position = screenPos;
         touch.Active = true;
 
         Ray ray = Camera.main.ScreenPointToRay(screenPos);

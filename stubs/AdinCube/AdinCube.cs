@@ -1,0 +1,253 @@
+// Stand-in for the AdinCube ad SDK: no ad service is reached. Ads "load" and "show" on later
+// frames, as the real SDK's results do, and fail while Application.internetReachability is
+// NotReachable. AdinCubeUser is the host's side: what the user answers and does.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class AdinCube
+{
+    private const string NoInternet = "NO_INTERNET";
+    private const string NotReady = "NO_AD_READY";
+
+    private static bool Online => Application.internetReachability != NetworkReachability.NotReachable;
+
+    public static void SetAndroidAppKey(string appKey)
+    {
+    }
+
+    public static void SetIOSAppKey(string appKey)
+    {
+    }
+
+    public static void NativeLog(string message) => Console.WriteLine("log: " + message);
+    public static void NativeToast(string message) => Console.WriteLine("toast: " + message);
+
+    /// <summary>
+    /// Raises the named static event of an event manager, if anything listens.
+    /// </summary>
+    private static void Raise(Type manager, string name, params object[] args)
+    {
+        var handlers = (Delegate)manager.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        handlers?.DynamicInvoke(args);
+    }
+
+    /// <summary>
+    /// The SDK as at a new start of the program: nothing cached or shown, no listeners.
+    /// </summary>
+    internal static void Reset()
+    {
+        foreach (Type manager in new[] { typeof(AdinCubeInterstitialEventManager), typeof(AdinCubeBannerEventManager), typeof(AdinCubeRewardedEventManager), typeof(AdinCubeUserConsentEventManager) })
+        {
+            foreach (FieldInfo f in manager.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                f.SetValue(null, null);
+            }
+        }
+        Interstitial.cached = Banner.loaded = Banner.shown = Banner.wanted = Rewarded.ready = false;
+        AdinCubeUser.ClosesNextVideoEarly = false;
+        AdinCubeUser.ConsentAnswer = UserConsent.Answer.Accepted;
+    }
+
+    public static class Interstitial
+    {
+        internal static bool cached;
+        private static Type Events => typeof(AdinCubeInterstitialEventManager);
+
+        /// <summary>
+        /// Caches an ad.
+        /// </summary>
+        public static void Init()
+        {
+            bool online = Online;
+            Engine.Later(1, () =>
+            {
+                cached = online;
+                Raise(Events, online ? "OnAdCached" : "OnError", online ? new object[0] : new object[] { NoInternet });
+            });
+        }
+
+        public static bool IsReady() => cached;
+
+        /// <summary>
+        /// Shows the cached ad; the user closes it, and the next one is cached.
+        /// </summary>
+        public static void Show()
+        {
+            if (!cached)
+            {
+                Engine.Later(1, () => Raise(Events, "OnError", NotReady));
+                return;
+            }
+            cached = false;
+            Engine.Later(1, () => Raise(Events, "OnAdShown"));
+            Engine.Later(2, () =>
+            {
+                Raise(Events, "OnAdHidden");
+                Init();
+            });
+        }
+    }
+
+    public static class Banner
+    {
+        internal static bool loaded, shown, wanted;
+        private static Type Events => typeof(AdinCubeBannerEventManager);
+
+        public enum Size
+        {
+            AUTO
+        }
+
+        public enum Position
+        {
+            BOTTOM
+        }
+
+        public static void Load(Size size, Position position) => Load(null);
+
+        private static void Load(Action then)
+        {
+            bool online = Online;
+            Engine.Later(1, () =>
+            {
+                loaded = online;
+                Raise(Events, online ? "OnAdLoaded" : "OnError", online ? new object[0] : new object[] { NoInternet });
+                if (online)
+                {
+                    then?.Invoke();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Loads first where needed.
+        /// </summary>
+        public static void Show(Size size, Position position)
+        {
+            wanted = true;
+            Action show = () => Engine.Later(1, () =>
+            {
+                if (wanted)
+                {
+                    shown = true;
+                    Raise(Events, "OnAdShown");
+                }
+            });
+            if (loaded)
+            {
+                show();
+            }
+            else
+            {
+                Load(show);
+            }
+        }
+
+        public static void Hide() => wanted = shown = false;
+
+        /// <summary>
+        /// 50 dp at the screen's density (a phone 360 dp wide) while shown; 0 while none shows.
+        /// </summary>
+        public static int GetHeight() => shown ? Mathf.RoundToInt(50 * Screen.width / 360f) : 0;
+    }
+
+    public static class Rewarded
+    {
+        /// <summary>
+        /// Frames a video plays before the user closes it.
+        /// </summary>
+        private const int VideoFrames = 60;
+
+        internal static bool ready;
+        private static Type Events => typeof(AdinCubeRewardedEventManager);
+
+        public static void Fetch()
+        {
+            bool online = Online;
+            Engine.Later(1, () =>
+            {
+                ready |= online;
+                Raise(Events, online ? "OnAdFetched" : "OnFetchError", online ? new object[0] : new object[] { NoInternet });
+            });
+        }
+
+        public static bool IsReady() => ready;
+
+        /// <summary>
+        /// The video shows, plays to its end unless the user closes it early, and hides.
+        /// </summary>
+        public static void Show()
+        {
+            if (!ready)
+            {
+                Engine.Later(1, () => Raise(Events, "OnError", NotReady));
+                return;
+            }
+            ready = false;
+            bool early = AdinCubeUser.ClosesNextVideoEarly;
+            AdinCubeUser.ClosesNextVideoEarly = false;
+            Engine.Later(1, () => Raise(Events, "OnAdShown"));
+            Engine.Later(VideoFrames, () =>
+            {
+                if (!early)
+                {
+                    Raise(Events, "OnAdCompleted");
+                }
+                Raise(Events, "OnAdHidden");
+            });
+        }
+    }
+
+    public static class UserConsent
+    {
+        public enum Answer
+        {
+            Accepted,
+            Declined
+        }
+
+        public static void Ask() => Complete("OnAskCompleted", "OnAskError");
+        public static void Edit() => Complete("OnEditCompleted", "OnEditError");
+
+        private static void Complete(string completed, string error)
+        {
+            bool online = Online;
+            Answer answer = AdinCubeUser.ConsentAnswer;
+            Engine.Later(1, () => Raise(typeof(AdinCubeUserConsentEventManager), online ? completed : error, online ? (object)answer : NoInternet));
+        }
+    }
+}
+
+/// <summary>
+/// The user's side of the ads, set by the host or a test.
+/// </summary>
+public static class AdinCubeUser
+{
+    public static bool ClosesNextVideoEarly { get; set; }
+    public static AdinCube.UserConsent.Answer ConsentAnswer { get; set; } = AdinCube.UserConsent.Answer.Accepted;
+}
+
+public static class AdinCubeInterstitialEventManager
+{
+    public static event Action OnAdCached, OnAdShown, OnAdClicked, OnAdHidden;
+    public static event Action<string> OnError;
+}
+
+public static class AdinCubeBannerEventManager
+{
+    public static event Action OnAdLoaded, OnAdShown, OnAdClicked;
+    public static event Action<string> OnError;
+}
+
+public static class AdinCubeRewardedEventManager
+{
+    public static event Action OnAdFetched, OnAdShown, OnAdCompleted, OnAdClicked, OnAdHidden;
+    public static event Action<string> OnFetchError, OnError;
+}
+
+public static class AdinCubeUserConsentEventManager
+{
+    public static event Action<AdinCube.UserConsent.Answer> OnAskCompleted, OnEditCompleted;
+    public static event Action<string> OnAskError, OnEditError;
+}
