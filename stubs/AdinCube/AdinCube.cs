@@ -21,6 +21,13 @@ public static class AdinCube
     }
 
     public static void NativeLog(string message) => Console.WriteLine("log: " + message);
+
+    /// <summary>
+    /// What the SDK shows over the game: printed as it shows, and in the screen dump.
+    /// </summary>
+    private static void Shows(string ad) => Console.WriteLine("ad: " + ad);
+
+    internal static string Describe() => Banner.shown ? $"ad banner {Banner.GetHeight()} px at the bottom" : null;
     public static void NativeToast(string message) => Console.WriteLine("toast: " + message);
 
     /// <summary>
@@ -80,9 +87,14 @@ public static class AdinCube
                 return;
             }
             cached = false;
-            Engine.Later(1, () => Raise(Events, "OnAdShown"));
+            Engine.Later(1, () =>
+            {
+                Shows("interstitial shown");
+                Raise(Events, "OnAdShown");
+            });
             Engine.Later(2, () =>
             {
+                Shows("interstitial closed");
                 Raise(Events, "OnAdHidden");
                 Init();
             });
@@ -131,6 +143,7 @@ public static class AdinCube
                 if (wanted)
                 {
                     shown = true;
+                    Shows("banner shown");
                     Raise(Events, "OnAdShown");
                 }
             });
@@ -144,7 +157,14 @@ public static class AdinCube
             }
         }
 
-        public static void Hide() => wanted = shown = false;
+        public static void Hide()
+        {
+            if (shown)
+            {
+                Shows("banner hidden");
+            }
+            wanted = shown = false;
+        }
 
         /// <summary>
         /// 50 dp at the screen's density (a phone 360 dp wide) while shown; 0 while none shows.
@@ -187,9 +207,14 @@ public static class AdinCube
             ready = false;
             bool early = AdinCubeUser.ClosesNextVideoEarly;
             AdinCubeUser.ClosesNextVideoEarly = false;
-            Engine.Later(1, () => Raise(Events, "OnAdShown"));
+            Engine.Later(1, () =>
+            {
+                Shows("rewarded video shown");
+                Raise(Events, "OnAdShown");
+            });
             Engine.Later(VideoFrames, () =>
             {
+                Shows(early ? "rewarded video closed early" : "rewarded video watched to the end");
                 if (!early)
                 {
                     Raise(Events, "OnAdCompleted");

@@ -276,6 +276,10 @@ namespace UnityEngine
                 }
                 text.AppendLine();
             }
+            if (AdinCube.Describe() != null)
+            {
+                text.AppendLine(AdinCube.Describe());
+            }
             foreach (string control in GUI.drawn)
             {
                 text.AppendLine(control);
