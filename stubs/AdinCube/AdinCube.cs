@@ -40,6 +40,20 @@ public static class AdinCube
     }
 
     /// <summary>
+    /// On a later frame: then, with whether the network was reachable at the call, and the done
+    /// event, or the error event where it was not.
+    /// </summary>
+    private static void Result(Type manager, string done, string error, Action<bool> then)
+    {
+        bool online = Online;
+        Engine.Later(1, () =>
+        {
+            then(online);
+            Raise(manager, online ? done : error, online ? new object[0] : new object[] { NoInternet });
+        });
+    }
+
+    /// <summary>
     /// The SDK as at a new start of the program: nothing cached or shown, no listeners.
     /// </summary>
     internal static void Reset()
@@ -64,15 +78,7 @@ public static class AdinCube
         /// <summary>
         /// Caches an ad.
         /// </summary>
-        public static void Init()
-        {
-            bool online = Online;
-            Engine.Later(1, () =>
-            {
-                cached = online;
-                Raise(Events, online ? "OnAdCached" : "OnError", online ? new object[0] : new object[] { NoInternet });
-            });
-        }
+        public static void Init() => Result(Events, "OnAdCached", "OnError", online => cached = online);
 
         public static bool IsReady() => cached;
 
@@ -120,11 +126,9 @@ public static class AdinCube
 
         private static void Load(Action then)
         {
-            bool online = Online;
-            Engine.Later(1, () =>
+            Result(Events, "OnAdLoaded", "OnError", online =>
             {
                 loaded = online;
-                Raise(Events, online ? "OnAdLoaded" : "OnError", online ? new object[0] : new object[] { NoInternet });
                 if (online)
                 {
                     then?.Invoke();
@@ -182,15 +186,7 @@ public static class AdinCube
         internal static bool ready;
         private static Type Events => typeof(AdinCubeRewardedEventManager);
 
-        public static void Fetch()
-        {
-            bool online = Online;
-            Engine.Later(1, () =>
-            {
-                ready |= online;
-                Raise(Events, online ? "OnAdFetched" : "OnFetchError", online ? new object[0] : new object[] { NoInternet });
-            });
-        }
+        public static void Fetch() => Result(Events, "OnAdFetched", "OnFetchError", online => ready |= online);
 
         public static bool IsReady() => ready;
 

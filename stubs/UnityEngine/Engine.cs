@@ -305,7 +305,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -321,7 +320,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape,
         S
     }
@@ -331,7 +329,6 @@ namespace UnityEngine
         internal static bool mouseDown;
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition => Engine.Pointer;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
     }

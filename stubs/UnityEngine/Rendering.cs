@@ -133,7 +133,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string property, Color color) => colors[property] = color;
-        public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.black;
         public void SetTextureScale(string property, Vector2 scale) => textureScales[property] = scale;
         public Vector2 GetTextureScale(string property) => textureScales.TryGetValue(property, out Vector2 s) ? s : new Vector2(1, 1);
 
