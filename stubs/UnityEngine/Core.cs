@@ -42,22 +42,10 @@ namespace UnityEngine
             return null;
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject go)
-            {
-                go.DestroyTree();
-            }
-            else if (obj is Component c && !c.destroyed)
-            {
-                if (c is Behaviour b && b.IsLive)
-                {
-                    b.Send("OnDisable");
-                }
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-            }
-        }
+        /// <summary>
+        /// src destroys whole GameObjects only.
+        /// </summary>
+        public static void Destroy(Object obj) => ((GameObject)obj).DestroyTree();
 
         /// <summary>
         /// Copies the original's whole GameObject tree; references inside the tree point at the

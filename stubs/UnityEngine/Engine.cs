@@ -106,7 +106,7 @@ namespace UnityEngine
             }
             foreach (Behaviour b in Live().Where(b => !b.started))
             {
-                if (b.IsLive && !b.started)
+                if (b.IsLive)
                 {
                     b.started = true;
                     b.Send("Start");
