@@ -57,9 +57,9 @@ public class SettingsPane : Singleton<SettingsPane> {
         unhandledClicks--;
     }
     private void Update() {
-        // Waits handleClickFrames after a click so the toggle handlers can run first, then closes
-        // on any click that landed outside a toggle.
-        if (unhandledClicks > 0 && Time.frameCount - clickFrame >= handleClickFrames) {
+        // Waits handleClickFrames after a click, and until its release, so the toggle handlers can
+        // run first, then closes on any click that landed outside a toggle.
+        if (unhandledClicks > 0 && Time.frameCount - clickFrame >= handleClickFrames && !Input.GetMouseButton(0)) {
             pane.gameObject.SetActive(false);
             gearButton.SetActive(true);
         }

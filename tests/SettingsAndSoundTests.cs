@@ -5,7 +5,7 @@ using Xunit;
 
 public class SettingsAndSoundTests
 {
-    private const string Gear = "click 1000 1840", SoundToggle = "click 540 1500", VibrationToggle = "click 540 1300", Elsewhere = "click 300 600";
+    private const string Gear = "click 1000 1840", SoundToggle = "click 540 1500", HeldVibrationTap = "drag 540 1300 540 1300 3", Elsewhere = "click 300 600";
 
     [Fact]
     public void TheSettingsPaneSavesTheTogglesAndKeepsThemAfterARestart()
@@ -16,7 +16,7 @@ public class SettingsAndSoundTests
         Assert.Null(Play.Line("Gear"));
 
         Assert.Contains("audio: stop", Play.Run(SoundToggle));
-        Play.Run(VibrationToggle);
+        Play.Run(HeldVibrationTap);
         Assert.Equal(0, Play.Saved("Sound"));
         Assert.Equal(1, Play.Saved("Vibration"));
         Assert.NotNull(Play.Line("Settings Pane"));

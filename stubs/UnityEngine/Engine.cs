@@ -96,6 +96,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Input.mouseDown = pressed && !wasPressed;
+            Input.mouseHeld = pressed;
             Input.keysDown = new HashSet<KeyCode>(pressedKeys);
             pressedKeys.Clear();
             PointerEvents();
@@ -326,10 +327,11 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool mouseDown;
+        internal static bool mouseDown, mouseHeld;
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
+        public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
     }
 
