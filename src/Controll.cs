@@ -48,8 +48,8 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
 
 
     //Autobuild
-    private int t;
-    private int l;
+    private int targetIndex;
+    private int loopIndex;
     private int autobuildLoops;
 
     #endregion
@@ -254,8 +254,8 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
     private void AutoBuild()
     {
         inputArea.enabled = false;
-        t = 0;
-        l = 0;
+        targetIndex = 0;
+        loopIndex = 0;
         autobuildLoops = 0;
         touchDir = Vector2.up;
         yScaler.SpeedMul = xScaler.SpeedMul = speedMul;
@@ -272,7 +272,7 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
 
     /// <summary>
     /// Runs after each finished scale; it starts at most one width move per call and resumes from
-    /// indices t and l.
+    /// indices targetIndex and loopIndex.
     /// </summary>
     private void OnScalerScaled()
     {
@@ -280,32 +280,32 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
         ScreenTargetPool pool = ScreenCollisionDetector.Instance.TargetPool;
         while (!ScreenCollisionDetector.Instance.IsCompleted)
         {
-            for (; t < pool.ActiveCount; t++)
+            for (; targetIndex < pool.ActiveCount; targetIndex++)
             {
-                ScreenTarget screenTarget = pool[t];
+                ScreenTarget screenTarget = pool[targetIndex];
 
                 if (!screenTarget.Match)
                 {
                     Vector3 v = CalculaterTouchWorldPos(screenTarget.transform.position);
-                    float delta = Mathf.Abs(v.y - mesh.Loops[l].RightEdge.y);
-                    // l only moves upward to the ring nearest in height, so targets are expected
-                    // in ascending order.
-                    while (l < mesh.Loops.Length - 1 && Mathf.Abs(v.y - mesh.Loops[l + 1].RightEdge.y) < delta)
+                    float delta = Mathf.Abs(v.y - mesh.Loops[loopIndex].RightEdge.y);
+                    // loopIndex only moves upward to the ring nearest in height, so targets are
+                    // expected in ascending order.
+                    while (loopIndex < mesh.Loops.Length - 1 && Mathf.Abs(v.y - mesh.Loops[loopIndex + 1].RightEdge.y) < delta)
                     {
-                        delta = Mathf.Abs(v.y - mesh.Loops[l + 1].RightEdge.y);
-                        l++;
+                        delta = Mathf.Abs(v.y - mesh.Loops[loopIndex + 1].RightEdge.y);
+                        loopIndex++;
                     }
-                    Vector3 d = v - mesh.Loops[l].RightEdge;
+                    Vector3 d = v - mesh.Loops[loopIndex].RightEdge;
                     touchDir = -d.normalized;
                     // If controlDeformRange is set, the band is limited by the height gaps to the
                     // neighbouring targets; otherwise the mesh default is used.
-                    xScaler.Scale(d.x, v.y, Mathf.Min(t > 0 && controlDeformRange ? v.y - CalculaterTouchWorldPos(pool[t - 1].transform.position).y : mesh.DeformRange, t < pool.ActiveCount - 1 && controlDeformRange ? CalculaterTouchWorldPos(pool[t + 1].transform.position).y - v.y : mesh.DeformRange));
-                    t++;
+                    xScaler.Scale(d.x, v.y, Mathf.Min(targetIndex > 0 && controlDeformRange ? v.y - CalculaterTouchWorldPos(pool[targetIndex - 1].transform.position).y : mesh.DeformRange, targetIndex < pool.ActiveCount - 1 && controlDeformRange ? CalculaterTouchWorldPos(pool[targetIndex + 1].transform.position).y - v.y : mesh.DeformRange));
+                    targetIndex++;
                     return;
                 }
             }
-            t = 0;
-            l = 0;
+            targetIndex = 0;
+            loopIndex = 0;
             autobuildLoops++;
             // Stops after maxAubuildLoops passes with no completion.
             if (autobuildLoops >= maxAubuildLoops)
