@@ -267,7 +267,7 @@ public class Controll : Singleton<Controll>, IBeginDragHandler, IDragHandler, IE
         ScreenTargetPool pool = ScreenCollisionDetector.Instance.TargetPool;
         ScreenTarget highestScreenTarget = pool[pool.ActiveCount - 1];
         // Overshoots the target by a random amount within additionalY.
-        yScaler.Scale(CalculaterTouchWorldPos(highestScreenTarget.transform.position).y - mesh.transform.TransformPoint(new Vector3(0, 1, 0)).y + additionalY.RandomIn());
+        yScaler.Scale(CalculaterTouchWorldPos(highestScreenTarget.transform.position).y - mesh.transform.TransformPoint(Vector3.up).y + additionalY.RandomIn());
     }
 
     /// <summary>
